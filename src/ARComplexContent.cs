@@ -20,6 +20,12 @@ public class ARComplexContent : MonoBehaviour {
 
     public event Action<ARComplexContent, bool> OnTrackingChanged;
 
+    private void Awake() {
+        for (int i = 0; i < _parts.Length; i++) {
+            _parts[i].OnTrackingChanged += HandleOnTrackingChanged;
+        }
+    }
+
     /// <summary>
     /// After this, pivoting resumes only once the required number of parts is found together again.
     /// </summary>
@@ -51,6 +57,10 @@ public class ARComplexContent : MonoBehaviour {
         }
     }
 
+    /// <summary>
+    /// Re-anchors the content on the part, keeping its world pose.
+    /// </summary>
     private void PivotContent(ARComplexContentPart contentPart) {
+        transform.SetParent(contentPart.transform, true);
     }
 }

@@ -51,7 +51,7 @@ public class ARContentPart : ARContent {
         // A static method has no component to host the coroutine, so CorUtility runs it.
         _disableAllRoutine = CorUtility.RunCoroutine(
             DisableAllRoutine(),
-            destroyOnLoad: false
+            surviveSceneChange: true
             );
     }
 

@@ -88,6 +88,7 @@ public class PumpManager : MonoBehaviour {
             _instructPanels[i].Hide();
         }
         _pumpState = EPumpButton.None;
+        Analytics.MonoSingleton<Analytics.Flurry>.Instance.BeginLogEvent(ProjectConstants.AnalyticsEvents.CytropacSession);
         if (OnPumpReset != null)
         {
             OnPumpReset();
