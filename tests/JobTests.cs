@@ -58,6 +58,7 @@ public class JobTests : AppTest
         Do("find 2");
         Assert.True(Shown("CytropacState"));
         Assert.False(Shown("RoboticArmsState"));
+        Assert.True(Logged("Flurry BeginLogEvent: " + ProjectConstants.AnalyticsEvents.CytropacSession));
 
         Do("lose 0", "lose 2", "wait 2.8");
         Assert.True(Shown("CytropacState"));
