@@ -150,7 +150,7 @@ namespace UnityEngine.UI
                 quad.Add(new UIVertex { position = corners[i], color = color });
             var helper = new VertexHelper();
             helper.AddUIVertexTriangleStream(quad);
-            foreach (var effect in GetComponent<Transform>().gameObject.GetComponents<BaseMeshEffect>())
+            foreach (var effect in gameObject.GetComponents<BaseMeshEffect>())
                 effect.ModifyMesh(helper);
             helper.GetUIVertexStream(vertexStream);
         }
