@@ -49,6 +49,7 @@ public static class Program
     public static bool Run(Scene scene, string[] words)
     {
         var arg = words.Length > 1 ? words[1] : "";
+        var target = GameObject.Find(arg);
         int marker;
         switch (words[0])
         {
@@ -58,7 +59,6 @@ public static class Program
                 scene.Markers[marker].SetInView(words[0] == "find");
                 return true;
             case "tap":
-                var target = GameObject.Find(arg);
                 var button = target == null ? null : target.GetComponent<Button>();
                 var toggle = target == null ? null : target.GetComponent<Toggle>();
                 if (button != null) button.onClick.Invoke();
@@ -66,15 +66,14 @@ public static class Program
                 else return Unknown("button " + arg);
                 return true;
             case "slide":
-                var slider = GameObject.Find(arg) == null ? null : GameObject.Find(arg).GetComponent<Slider>();
+                var slider = target == null ? null : target.GetComponent<Slider>();
                 float value;
                 if (slider == null || words.Length < 3 || !float.TryParse(words[2], out value)) return Unknown("slider " + arg);
                 slider.value = value;
                 return true;
             case "anim":
-                var animated = GameObject.Find(arg);
-                if (animated == null || words.Length < 3) return Unknown("object " + arg);
-                animated.SendMessage(words[2], words.Length > 3 ? words[3] : null);
+                if (target == null || words.Length < 3) return Unknown("object " + arg);
+                target.SendMessage(words[2], words.Length > 3 ? words[3] : null);
                 return true;
             case "wait":
                 float seconds;
