@@ -2,17 +2,20 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Content part under one marker of an ARComplexContent. Listeners hear found and lost before the
-/// part itself shows or hides.
+/// Anchor under one marker of an ARComplexContent: it only passes on its marker's found and lost.
+/// It never shows, hides or deactivates itself; ARContentPart shows and hides the content.
 /// </summary>
-public class ARComplexContentPart : ARContent {
+public class ARComplexContentPart : MonoBehaviour {
 
     public event Action<ARComplexContentPart, bool> OnTrackingChanged;
 
-    protected override void HandleTrackingChanged (VuforiaCustomTrackable trackable, bool state) {
+    private void Awake () {
+        GetComponentInParent<VuforiaCustomTrackable>().OnTrackingTarget += HandleTrackingChanged;
+    }
+
+    private void HandleTrackingChanged (VuforiaCustomTrackable trackable, bool state) {
         if (OnTrackingChanged != null) {
             OnTrackingChanged(this, state);
         }
-        base.HandleTrackingChanged(trackable, state);
     }
 }

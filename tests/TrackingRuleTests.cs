@@ -19,7 +19,7 @@ public class TrackingRuleTests : AppTest
     public void ChangingSetDropsTheOldSetsExtendedMarkersAndCountsAgainFromZero()
     {
         Do("tap WelcomeScreenClose", "find 0", "lose 0", "find 2");
-        Assert.False(GameObject.Find("ArmsAnchor0").transform.localPosition == Vector3.zero);
+        Assert.False(GameObject.Find("ArmLeft").transform.localPosition == Vector3.zero);
         Assert.True(Shown("CytropacState"));
 
         Do("find 0", "lose 2", "wait 3.1");
@@ -71,5 +71,8 @@ public class TrackingRuleTests : AppTest
         Assert.Equal("ArmsAnchor1", arms.transform.parent.name);
         Assert.Equal(pose, arms.transform.position);
         Assert.Equal(5, heard);
+
+        Do("lose 1", "wait 7", "find 0");
+        Assert.NotNull(GameObject.Find("ArmLeft"));
     }
 }
