@@ -47,8 +47,9 @@ public class ARContent : MonoBehaviour {
         _trackable = GetComponentInParent<VuforiaCustomTrackable>();
         if (_trackable == null) {
             Debug.LogError("Trackable not found for " + gameObject.name);
+        } else {
+            _trackable.OnTrackingTarget += HandleTrackingChanged;
         }
-        _trackable.OnTrackingTarget += HandleTrackingChanged;
         OnAwake();
     }
 

@@ -22,6 +22,7 @@ public class ARContentManager : MonoBehaviour {
     private VisualizeARUIPanel _currentPanel;
 
     private int _visualizeIterationId;
+    private Coroutine[] _displayRoutines;
 
     public event Action<EPumpButton> OnPumpButton;
     public event Action OnPumpReset;
@@ -35,6 +36,7 @@ public class ARContentManager : MonoBehaviour {
     {
         _pumpManager.OnPumpButton += HandlePumpButton;
         _pumpManager.OnPumpReset += HandlePumpReset;
+        _displayRoutines = new Coroutine[_visualizePanels.Length];
         for (int i = 0; i < _mainSpreadAnimationHelpers.Length; i++)
         {
             _mainSpreadAnimationHelpers[i].OnDisplayPanel += HandleDisplayPanel;
@@ -51,8 +53,12 @@ public class ARContentManager : MonoBehaviour {
         _pumpManager.SetPumpState(state);
     }
 
+    /// <summary>
+    /// A panel requested again while shown restarts its display time.
+    /// </summary>
     private void HandleDisplayPanel(int panel) {
-        StartCoroutine(DisplayPanel(panel));
+        if (_displayRoutines[panel] != null) StopCoroutine(_displayRoutines[panel]);
+        _displayRoutines[panel] = StartCoroutine(DisplayPanel(panel));
     }
 
     /// <summary>

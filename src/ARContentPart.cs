@@ -18,6 +18,14 @@ public class ARContentPart : ARContent {
         _partsManaged.Add(this);
     }
 
+    /// <summary>
+    /// A scene change destroys the whole group, so the next scene's parts count from zero.
+    /// </summary>
+    private void OnDestroy () {
+        _partsManaged.Remove(this);
+        if (_partsManaged.Count == 0) _partsTracking = 0;
+    }
+
     protected override void HandleTrackingChanged (VuforiaCustomTrackable trackable, bool state) {
         base.HandleTrackingChanged(trackable, state);
         // Counts currently found parts. The clamp keeps a surplus lost report from driving the

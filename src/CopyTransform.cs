@@ -12,7 +12,8 @@ public class CopyTransform : MonoBehaviour
     private ParticleSystem.EmissionModule _emission;
 
     /// <summary>
-    /// Remembers the last target state, so emission changes only on a transition.
+    /// Remembers the last target state, so emission changes only on a transition. It starts as the
+    /// emission's own state, so the first Update brings emission in line with the target.
     /// </summary>
     private bool _lastStatus;
 
@@ -21,6 +22,7 @@ public class CopyTransform : MonoBehaviour
         _ps = GetComponent<ParticleSystem>();
 
         _emission = _ps.emission;
+        _lastStatus = _emission.enabled;
     }
 
     private void Update()

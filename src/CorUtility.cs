@@ -27,12 +27,12 @@ public static class CorUtility
     {
         get
         {
-            // This host is never marked to persist, so surviveSceneChange alone does not keep it
-            // across a scene load.
+            // This host is marked to persist, so its routines survive a scene load.
             if (!_globalCoroutines)
             {
                 _globalCoroutines = new GameObject().AddComponent<CoroutineObject>();
                 _globalCoroutines.name = "GlobalCoroutines";
+                Object.DontDestroyOnLoad(_globalCoroutines.gameObject);
             }
             return _globalCoroutines;
         }

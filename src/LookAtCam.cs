@@ -96,8 +96,10 @@ public class LookAtCam : MonoBehaviour
     {
         _uiElementsDisplayed += status ? 1 : -1;
 
-        // The count can drift because hide events can outnumber show events. Toggle(false) resets
-        // it to 0.
+        // Hide events can outnumber show events, so the count is clamped at 0, and Toggle(false)
+        // resets it to 0.
+        if (_uiElementsDisplayed < 0) _uiElementsDisplayed = 0;
+
         if (_isRunning && _uiElementsDisplayed < 1)
         {
             Toggle(false);

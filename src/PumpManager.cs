@@ -97,9 +97,11 @@ public class PumpManager : MonoBehaviour {
 
     private void OnDisable()
     {
-        // Ends the timed session event only if the analytics singleton still exists.
+        // Ends the timed session events, the open mode's first, only if the analytics singleton
+        // still exists.
         if (Analytics.MonoSingleton<Analytics.Flurry>.Instance != null)
         {
+            ClickButton(EPumpButton.None);
             Analytics.MonoSingleton<Analytics.Flurry>.Instance.EndLogEvent(ProjectConstants.AnalyticsEvents.CytropacSession);
         }
     }

@@ -94,14 +94,17 @@ public class ShareManager : MonoBehaviour
 
                 var startTime = Time.realtimeSinceStartup;
                 // The busy-wait blocks the main thread for at most one second; if the load has not
-                // finished by then, whatever bytes are present get written.
+                // finished by then or failed, nothing is written, so the next send reads it again.
                 var timeout = startTime + 1;
 
                 while (!markerFileLoader.isDone && Time.realtimeSinceStartup < timeout)
                 {
                 }
 
-                File.WriteAllBytes(markerPaths[i], markerFileLoader.bytes);
+                if (markerFileLoader.isDone && string.IsNullOrEmpty(markerFileLoader.error))
+                {
+                    File.WriteAllBytes(markerPaths[i], markerFileLoader.bytes);
+                }
             }
         }
 
@@ -189,15 +192,16 @@ public class ShareManager : MonoBehaviour
     {
         using (var intentClass = new AndroidJavaClass("android.content.Intent"))
         {
-            using (var intent = new AndroidJavaObject("android.content.Intent", intentClass.GetStatic<string>("ACTION_SENDTO")))
+            using (var intent = new AndroidJavaObject("android.content.Intent", intentClass.GetStatic<string>("ACTION_SEND")))
             {
-                // ACTION_SENDTO with a mailto: URI limits the chooser to mail apps.
+                // ACTION_SEND carries the attachments; its selector, ACTION_SENDTO with a mailto: URI,
+                // limits the chooser to mail apps.
                 intent.Call<AndroidJavaObject>("setType", "message/rfc822");
 
                 var uriClass = new AndroidJavaClass("android.net.Uri");
                 var uri = uriClass.CallStatic<AndroidJavaObject>("parse", "mailto:");
 
-                intent.Call<AndroidJavaObject>("setData", uri);
+                intent.Call("setSelector", new AndroidJavaObject("android.content.Intent", intentClass.GetStatic<string>("ACTION_SENDTO"), uri));
                 intent.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_SUBJECT"), subject);
                 intent.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TEXT"), text);
 

@@ -48,10 +48,10 @@ public class UIManager : MonoBehaviour
     private void Start()
     {
         // All screens are hidden before the welcome screen shows, whatever their state in the
-        // scene.
+        // scene. The share screen goes first, since its hide event shows the experience screen.
+        _shareScreen.Hide();
         _experienceScreen.Hide();
         _screenshotScreen.Hide();
-        _shareScreen.Hide();
         _welcomeScreen.Show();
     }
 

@@ -40,7 +40,8 @@ public class VisualizePanelsManager : MonoBehaviour
 
     public void ShowVisualizeUI()
     {
-        // Starting again without HideVisualizeUI first leaves the earlier routine running.
+        if (_visualizeUiRoutine != null)
+            StopCoroutine(_visualizeUiRoutine);
         _visualizeUiRoutine = StartCoroutine(VisualizeUIRoutine());
 
         for (int i = 0; i < _details.Length; i++)

@@ -18,6 +18,7 @@ namespace UnityEngine
         {
             _className = className;
             if (args.Length > 0) _fields[className == "android.content.Intent" ? "action" : "value"] = args[0];
+            if (args.Length > 1) _fields["data"] = args[1];
         }
 
         public void Call(string methodName, params object[] args) { Call<object>(methodName, args); }
@@ -29,6 +30,7 @@ namespace UnityEngine
                 case "setAction":
                 case "setType":
                 case "setData":
+                case "setSelector":
                     _fields[methodName.Substring(3).ToLowerInvariant()] = args[0];
                     return (T)(object)this;
                 case "putExtra":
@@ -73,7 +75,7 @@ namespace UnityEngine
 
         public void Dispose() { }
 
-        /// <summary>A Uri is its text; an Intent lists its action, type, data and extras.</summary>
+        /// <summary>A Uri is its text; an Intent lists its action, type, data, selector and extras.</summary>
         public override string ToString()
         {
             if (_className != "android.content.Intent") return _fields["value"].ToString();

@@ -83,15 +83,20 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Loads at once from file:// or from an entry of a zip, jar:file://zip!/entry.</summary>
+    /// <summary>
+    /// Loads at once from file:// or from an entry of a zip, jar:file://zip!/entry; error is set
+    /// when there is no such file.
+    /// </summary>
     public class WWW : IDisposable
     {
         public byte[] bytes { get; private set; }
         public bool isDone { get { return true; } }
+        public string error { get; private set; }
 
         public WWW(string url)
         {
             bytes = new byte[0];
+            error = "Not Found";
             if (url.StartsWith("jar:file://"))
             {
                 var parts = url.Substring("jar:file://".Length).Split(new[] { "!/" }, 2, StringSplitOptions.None);
@@ -105,11 +110,15 @@ namespace UnityEngine
                     {
                         stream.CopyTo(copy);
                         bytes = copy.ToArray();
+                        error = null;
                     }
                 }
             }
             else if (url.StartsWith("file://") && File.Exists(url.Substring(7)))
+            {
                 bytes = File.ReadAllBytes(url.Substring(7));
+                error = null;
+            }
         }
 
         public void Dispose() { }

@@ -37,6 +37,12 @@ namespace UnityEngine
 
         internal virtual void DestroyNow() { _destroyed = true; }
 
+        /// <summary>Keeps a root object through UnloadScene.</summary>
+        public static void DontDestroyOnLoad(Object target)
+        {
+            (target as GameObject ?? ((Component)target).gameObject)._kept = true;
+        }
+
         public static T FindObjectOfType<T>() where T : Object
         {
             var all = FindObjectsOfType<T>();
@@ -58,6 +64,7 @@ namespace UnityEngine
     public sealed class GameObject : Object
     {
         internal readonly List<Component> _components = new List<Component>();
+        internal bool _kept;
         private bool _activeSelf = true;
 
         public Transform transform { get; private set; }
@@ -403,6 +410,17 @@ namespace UnityEngine
             Vuforia.VuforiaARController._instance = null;
             Vuforia.VuforiaRuntime._instance = null;
             Vuforia.CameraDevice._instance = null;
+        }
+
+        /// <summary>
+        /// Ends the scene as loading another one does: every root not kept by DontDestroyOnLoad is
+        /// destroyed with its messages. The host then builds the next scene and calls Play.
+        /// </summary>
+        public static void UnloadScene()
+        {
+            _playing = false;
+            foreach (var go in _objects.ToArray())
+                if (!go._destroyed && go.transform.parent == null && !go._kept) go.DestroyNow();
         }
 
         internal static void Refresh(GameObject go)

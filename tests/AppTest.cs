@@ -13,7 +13,7 @@ using Xunit;
 /// </summary>
 public abstract class AppTest : IDisposable
 {
-    protected readonly Scene Scene;
+    protected Scene Scene;
     protected readonly List<string> Log = new List<string>();
 
     protected AppTest()
@@ -27,11 +27,10 @@ public abstract class AppTest : IDisposable
         VuforiaARController.Instance.Start();
     }
 
-    /// <summary>ARContentPart's group outlives the scene, as in Unity: every marker is lost first.</summary>
+    /// <summary>Ends the scene with its messages, so that ARContentPart's static group is empty again.</summary>
     public void Dispose()
     {
-        foreach (var marker in Scene.Markers) marker.SetInView(false);
-        Player.Run(3.1f);
+        Player.UnloadScene();
         Application.logMessageReceived -= Capture;
     }
 

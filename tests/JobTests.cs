@@ -36,14 +36,19 @@ public class JobTests : AppTest
     [Fact]
     public void GetMarkersCopiesThePdfOnceAndStartsTheMailChooser()
     {
-        Do("tap WelcomeScreenClose", "tap FindMarker", "tap GetMarkers", "tap GetMarkers");
-
+        var apk = Application.dataPath;
+        Application.dataPath = apk + ".missing";
+        Do("tap WelcomeScreenClose", "tap FindMarker", "tap GetMarkers");
         var pdf = Path.Combine(Application.persistentDataPath, "NWJ_NovDec17_Doe_AR_HQ.pdf");
+        Assert.False(File.Exists(pdf));
+
+        Application.dataPath = apk;
+        Do("tap GetMarkers", "tap GetMarkers");
         Assert.Equal(File.ReadAllBytes("../../../../StreamingAssets/NWJ_NovDec17_Doe_AR_HQ.pdf"), File.ReadAllBytes(pdf));
-        Assert.Single(Log, "File didn't exist. ReWriting.");
+        Assert.Equal(2, Log.Count(l => l == "File didn't exist. ReWriting."));
         var chooser = Log.Last(l => l.StartsWith("startActivity"));
-        Assert.StartsWith("startActivity: chooser \"Send mail\" intent action=android.intent.action.SENDTO", chooser);
-        Assert.Contains(" data=mailto: android.intent.extra.SUBJECT=Check out", chooser);
+        Assert.StartsWith("startActivity: chooser \"Send mail\" intent action=android.intent.action.SEND type=message/rfc822 " +
+                          "selector=intent action=android.intent.action.SENDTO data=mailto: android.intent.extra.SUBJECT=Check out", chooser);
         Assert.Contains(" android.intent.extra.TEXT=Check this out!", chooser);
         Assert.EndsWith(" android.intent.extra.STREAM=file://" + pdf, chooser);
     }
@@ -225,9 +230,19 @@ public class JobTests : AppTest
         var panels = GameObject.Find("ArmsPanels").transform;
         var camera = Scene.Camera.transform.position;
         Assert.Equal((panels.position - camera).normalized, panels.forward);
+        Assert.False(GameObject.Find("ArmParticles").GetComponent<ParticleSystem>().emission.enabled);
         var uptime = float.Parse(Get<Text>("UptimePanelText").text.TrimEnd('%'));
         Assert.InRange(uptime, 97.4f, 97.6f);
         Assert.Equal("9 h", Get<Text>("DowntimePanelText").text);
+        var uptimePanel = Get<UIElement>("UptimePanel");
+        Do("anim UptimePanel Hide", "anim DowntimePanel Hide");
+        // Switched on and off while hidden, as an animation may, it sends one more hide event.
+        uptimePanel.gameObject.SetActive(true);
+        uptimePanel.gameObject.SetActive(false);
+        uptimePanel.gameObject.SetActive(true);
+        uptimePanel.Show();
+        Do("look 0.5 0.4 -0.6", "wait 0.1");
+        Assert.Equal((panels.position - Scene.Camera.transform.position).normalized, panels.forward);
 
         Do("find 2", "wait 0.1");
         var particles = GameObject.Find("ArmParticles");

@@ -37,7 +37,7 @@ public class ScreenRuleTests : AppTest
     [Fact]
     public void CaptureWithoutSubscriberStaysOnTheExperience()
     {
-        Player.Reset();
+        Player.UnloadScene();
         var scene = Scene.Build();
         UnityEngine.Object.Destroy(GameObject.Find("AppManager"));
         Player.Play();

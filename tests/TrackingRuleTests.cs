@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using UnityEngine;
 using Xunit;
 
@@ -74,5 +75,31 @@ public class TrackingRuleTests : AppTest
 
         Do("lose 1", "wait 7", "find 0");
         Assert.NotNull(GameObject.Find("ArmLeft"));
+    }
+
+    [Fact]
+    public void AnotherSceneKeepsSurvivingRoutinesAndCountsTheArmsPartsFromZero()
+    {
+        var ticks = 0;
+        CorUtility.RunCoroutine(Ticks(() => ticks++), surviveSceneChange: true);
+        Do("find 0");
+
+        Player.UnloadScene();
+        Scene = Scene.Build();
+        Player.Play();
+        Player.Step(0.05f);
+        var before = ticks;
+        Do("find 0", "lose 0", "wait 7");
+        Assert.True(ticks > before);
+        Assert.Null(GameObject.Find("ArmLeft"));
+    }
+
+    private static IEnumerator Ticks(Action tick)
+    {
+        while (true)
+        {
+            tick();
+            yield return null;
+        }
     }
 }
