@@ -156,24 +156,24 @@ public class PumpManager : MonoBehaviour {
             if (_pumpState != EPumpButton.None)
             {
                 string endModuleCode = GetPumpStateEvent(_pumpState);
-                Dictionary<string, string> endModuleAuthor = new Dictionary<string, string>(); ;
-                endModuleAuthor.Add("Module", endModuleCode);
+                Dictionary<string, string> endModuleParameters = new Dictionary<string, string>();
+                endModuleParameters.Add("Module", endModuleCode);
                 Analytics.MonoSingleton<Analytics.Flurry>.Instance.EndLogEvent(
-                    ProjectConstants.AnalyticsEvents.CytropacModuleSession, endModuleAuthor);
+                    ProjectConstants.AnalyticsEvents.CytropacModuleSession, endModuleParameters);
             }
 
             if (button != EPumpButton.None)
             {
                 string moduleCode = GetPumpStateEvent(button);
-                Dictionary<string, string> moduleAuthor = new Dictionary<string, string>();
-                moduleAuthor.Add("Module", moduleCode);
+                Dictionary<string, string> moduleParameters = new Dictionary<string, string>();
+                moduleParameters.Add("Module", moduleCode);
 
                 Analytics.MonoSingleton<Analytics.Flurry>.Instance.BeginLogEvent(
                     ProjectConstants.AnalyticsEvents.CytropacModuleSession,
-                    moduleAuthor);
+                    moduleParameters);
 
                 Analytics.MonoSingleton<Analytics.Flurry>.Instance.LogEvent(
-                    ProjectConstants.AnalyticsEvents.CytropacModuleStarted, moduleAuthor);
+                    ProjectConstants.AnalyticsEvents.CytropacModuleStarted, moduleParameters);
             }
         }
         
